@@ -14,6 +14,7 @@ namespace CyriTro.main.result {
 		/// <summary>処理状況 - ステータス</summary>
 		public enum STATUS {
 			NOTDONE,
+			RUN,
 			DONE,
 			CANCELED,
 			PAGEERROR,
@@ -25,6 +26,8 @@ namespace CyriTro.main.result {
 			switch (status) {
 				case STATUS.NOTDONE:
 					return "未処理";
+				case STATUS.RUN:
+					return "実行中";
 				case STATUS.DONE:
 					return "完了";
 				case STATUS.CANCELED:
