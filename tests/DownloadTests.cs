@@ -1,4 +1,3 @@
-using System.Collections;
 using System.IO;
 using System.Windows.Forms;
 using CyriTro.main;
@@ -16,11 +15,6 @@ namespace CyriTro.Tests
             return form;
         }
 
-        private static ArrayList History(MainForm form)
-        {
-            return (ArrayList)TestSite.Field(form, "resultListArray");
-        }
-
         [Fact]
         public void DownloadsOnePageIntoTheFolderNamedByItsTitle()
         {
@@ -30,11 +24,8 @@ namespace CyriTro.Tests
                 site.PutPage("page.html", "Page One", "<img src=\"img/a.png\"><a href=\"b.png\">b</a><a href=\"other.html\">o</a>");
                 site.Put("img/a.png", TestSite.Png(40, 30));
                 site.Put("b.png", TestSite.Png(20, 20));
-                using (MainForm form = Start())
+                using (MainForm form = site.Download("page.html"))
                 {
-                    TestSite.Get<TextBox>(form, "URLTextBox").Text = site.BaseUrl + "page.html";
-                    TestSite.Get<Button>(form, "DownloadButton").PerformClick();
-
                     string dir = Path.Combine(site.Out, "Page One");
                     Assert.True(File.Exists(Path.Combine(dir, "a.png")));
                     Assert.True(File.Exists(Path.Combine(dir, "b.png")));
@@ -42,7 +33,7 @@ namespace CyriTro.Tests
                     Assert.Contains("<title>Page One</title>", File.ReadAllText(Path.Combine(dir, "Page One.html")));
                     Assert.Contains("URL=" + site.BaseUrl + "page.html", File.ReadAllText(Path.Combine(dir, "Page One.URL")));
 
-                    ResultList list = (ResultList)Assert.Single(History(form));
+                    ResultList list = (ResultList)Assert.Single(TestSite.History(form));
                     Assert.Equal(ResultList.STATUS.DONE, list.getStatus());
                     Assert.Equal(2, list.Count);
                     Assert.NotNull(list.getHTMLResult());
@@ -72,7 +63,7 @@ namespace CyriTro.Tests
 
                     Assert.Empty(Directory.GetFiles(Path.Combine(site.Out, "One")));
                     Assert.True(File.Exists(Path.Combine(site.Out, "Two", "a.png")));
-                    ResultList list = (ResultList)Assert.Single(History(form));
+                    ResultList list = (ResultList)Assert.Single(TestSite.History(form));
                     Assert.Equal("Two", list.getName());
                 }
 
@@ -84,7 +75,7 @@ namespace CyriTro.Tests
 
                     Assert.True(File.Exists(Path.Combine(site.Out, "One", "a.png")));
                     Assert.True(File.Exists(Path.Combine(site.Out, "One", "One.html")));
-                    Assert.Equal(2, History(form).Count);
+                    Assert.Equal(2, TestSite.History(form).Count);
                 }
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using CyriTro.main;
 using CyriTro.main.settings;
 using Xunit;
 
@@ -110,6 +112,23 @@ namespace CyriTro.Tests
                 "</Template></CyriTroloader2>", Encoding.UTF8);
             typeof(Settings).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Settings.get(path));
             return path;
+        }
+
+        /// <summary>
+        /// Opens the main window and downloads one page of this site as its ダウンロード button does.
+        /// </summary>
+        public MainForm Download(string path)
+        {
+            MainForm form = new MainForm();
+            form.Show();
+            Get<TextBox>(form, "URLTextBox").Text = BaseUrl + path;
+            Get<Button>(form, "DownloadButton").PerformClick();
+            return form;
+        }
+
+        public static ArrayList History(MainForm form)
+        {
+            return (ArrayList)Field(form, "resultListArray");
         }
 
         public static T Get<T>(Form form, string name) where T : Control

@@ -245,15 +245,15 @@ namespace CyriTro.main.downloader {
 						if (minSize * 1000 <= data.Length && data.Length <= maxSize * 1000) {
 							try {
 								// Data that does not decode as an image throws
-								// NotSupportedException and is saved without the dimension check.
+								// ArgumentException and is saved without the dimension check.
 								// Only images must also pass the width and height rule.
 								using (Image img = (Image)new ImageConverter().ConvertFrom(data)) {
 									if (setting.match(img.Width, img.Height)) {
-										write(outFilepath, URL, data, resultList);
+										write(outFilepath, href, data, resultList);
 									}
 								}
-							} catch (NotSupportedException) { // 画像以外のファイルの場合
-								write(outFilepath, URL, data, resultList);
+							} catch (ArgumentException) { // 画像以外のファイルの場合
+								write(outFilepath, href, data, resultList);
 							}
 						}
 					}
@@ -261,7 +261,7 @@ namespace CyriTro.main.downloader {
 				} catch (WebException ex) {
 					// HTTP errors are recorded as results. Other failures only flag the list as an
 					// error without adding an entry.
-					writeErrorLog(dirName, URL, outFilepath, ex, resultList);
+					writeErrorLog(dirName, href, outFilepath, ex, resultList);
 
 				} catch (NotSupportedException ex) {
 					writeErrorLog(setting, dirName, URL, ex);

@@ -307,7 +307,7 @@ namespace CyriTro.main.downloader
 
         private string getLogFilePath(string outDirName, HtmlDocument doc, string titleTag)
         {
-            return getFilename(doc, titleTag, ".log");
+            return outDirName + "\\" + getFilename(doc, titleTag, ".log");
         }
 
 

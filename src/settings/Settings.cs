@@ -292,7 +292,7 @@ namespace CyriTro.main.settings
             // 実行パス/exe_name.xml が見つからないとき。
             // 実行パス/CyriTro.xml を探して存在していれば、path に設定し返り値とする。
             path = Regex.Replace(Application.ExecutablePath, @"^(.+)CyriTro2\.[eE][xX][eE]$", "$1CyriTro.xml");
-            if (File.Exists(path))
+            if (path != Application.ExecutablePath && File.Exists(path))
             {
                 return path;
             }
@@ -569,8 +569,7 @@ namespace CyriTro.main.settings
                 writeTemplateList(xmlDoc);
 
                 // Saves to the same file that was loaded, or, when none exists, to the exe name
-                // with ".xml". getXmlFilepath can return the executable path itself, see its
-                // fallback.
+                // with ".xml".
                 string path = getXmlFilepath();
                 if (path == null)
                 {
@@ -838,11 +837,11 @@ namespace CyriTro.main.settings
             foreach (SiteTemplate st in templateList)
             {
                 // The match ignores surrounding spaces, so " a" and "a" name the same template.
-                // The new template is then handed to copyTo on the existing entry rather than
-                // added to the list.
+                // The new template is then copied onto the existing entry rather than added to
+                // the list.
                 if (st.getName().Trim() == template.getName().Trim())
                 {
-                    st.copyTo(template);
+                    template.copyTo(st);
                     return;
                 }
             }
