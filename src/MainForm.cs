@@ -120,6 +120,7 @@ namespace CyriTro.main
 			URLListTextBox.Enabled = enable;
 			LumpDownloadButton.Enabled = enable;
 			ResultButton.Enabled = enable;
+			SettingButton.Enabled = enable;
 			AboutButton.Enabled = enable;
 		}
 
@@ -135,6 +136,7 @@ namespace CyriTro.main
 			this.URLListTextBox = new System.Windows.Forms.TextBox();
 			this.LumpDownloadButton = new System.Windows.Forms.Button();
 			this.ResultButton = new System.Windows.Forms.Button();
+			this.SettingButton = new System.Windows.Forms.Button();
 			this.AboutButton = new System.Windows.Forms.Button();
 			this.CurrentTitleLabel = new System.Windows.Forms.Label();
 			this.StatusLabel = new System.Windows.Forms.Label();
@@ -207,6 +209,16 @@ namespace CyriTro.main
 			this.ResultButton.UseVisualStyleBackColor = true;
 			this.ResultButton.Click += new System.EventHandler(this.ResultButton_Click);
 			// 
+			// SettingButton
+			// 
+			this.SettingButton.Location = new System.Drawing.Point(590, 153);
+			this.SettingButton.Name = "SettingButton";
+			this.SettingButton.Size = new System.Drawing.Size(110, 23);
+			this.SettingButton.TabIndex = 7;
+			this.SettingButton.Text = "設定";
+			this.SettingButton.UseVisualStyleBackColor = true;
+			this.SettingButton.Click += new System.EventHandler(this.SettingButton_Click);
+			// 
 			// AboutButton
 			// 
 			this.AboutButton.Location = new System.Drawing.Point(590, 182);
@@ -245,6 +257,7 @@ namespace CyriTro.main
 			this.Controls.Add(this.CurrentTitleLabel);
 			this.Controls.Add(this.AboutButton);
 			this.Controls.Add(this.ResultButton);
+			this.Controls.Add(this.SettingButton);
 			this.Controls.Add(this.LumpDownloadButton);
 			this.Controls.Add(this.URLListTextBox);
 			this.Controls.Add(this.URLListLabel);
@@ -331,6 +344,17 @@ namespace CyriTro.main
 		}
 
 		/// <summary>
+		/// 設定ボタンが押された際のイベントです。
+		/// </summary>
+		private void SettingButton_Click(object sender, EventArgs e)
+		{
+			using (SettingForm form = new SettingForm())
+			{
+				form.ShowDialog(this);
+			}
+		}
+
+		/// <summary>
 		/// Aboutボタンが押された際のイベントです。
 		/// </summary>
 		private void AboutButton_Click(object sender, EventArgs e)
@@ -363,6 +387,7 @@ namespace CyriTro.main
 		private System.Windows.Forms.TextBox URLListTextBox;
 		private System.Windows.Forms.Button LumpDownloadButton;
 		private System.Windows.Forms.Button ResultButton;
+		private System.Windows.Forms.Button SettingButton;
 		private System.Windows.Forms.Button AboutButton;
 		private System.Windows.Forms.Label CurrentTitleLabel;
 		private System.Windows.Forms.Label StatusLabel;

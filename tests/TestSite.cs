@@ -131,6 +131,26 @@ namespace CyriTro.Tests
             return (ArrayList)Field(form, "resultListArray");
         }
 
+        /// <summary>
+        /// Answers the next window that the program opens (a dialog or a message box) while the
+        /// caller's own modal loop runs.
+        /// </summary>
+        public static void Answer(Action<Form> answer)
+        {
+            Form[] open = Application.OpenForms.Cast<Form>().ToArray();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Visible && !open.Contains(form));
+                if (dialog != null)
+                {
+                    timer.Dispose();
+                    answer(dialog);
+                }
+            };
+            timer.Start();
+        }
+
         public static T Get<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true).Single();
