@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using CyriTro.main;
+using Xunit;
+
+namespace CyriTro.Tests
+{
+    public class FormTests
+    {
+        [Fact]
+        public void AboutShowsNameVersionBuildDateCopyrightAndPicture()
+        {
+            using (About about = new About())
+            {
+                Assert.Equal("CyriTroloader2", TestSite.Get<Label>(about, "ApplicationNameLabel").Text);
+                Assert.StartsWith("Version 2.0.", TestSite.Get<Label>(about, "VersionLabel").Text);
+                DateTime built = DateTime.ParseExact(TestSite.Get<Label>(about, "BuildDateLabel").Text, "[yyyy/MM/dd]", null);
+                Assert.InRange((DateTime.Now - built).TotalDays, 0, 2);
+                Assert.StartsWith("Copyright", TestSite.Get<Label>(about, "CopyrightLabel").Text);
+                Assert.NotNull(TestSite.Get<PictureBox>(about, "pictureBox1").Image);
+            }
+        }
+
+        [Fact]
+        public void TheResultsWindowListsEachPageAndClearsTheHistory()
+        {
+            using (TestSite site = new TestSite())
+            {
+                site.UseSettings();
+                site.PutPage("one.html", "One", "<img src=\"a.png\">");
+                site.PutPage("two.html", "Two", "");
+                site.Put("a.png", TestSite.Png(5, 5));
+                using (MainForm form = site.Download("one.html"))
+                {
+                    TestSite.Get<TextBox>(form, "URLTextBox").Text = site.BaseUrl + "two.html";
+                    TestSite.Get<Button>(form, "DownloadButton").PerformClick();
+
+                    string[] names = null;
+                    int rows = 0;
+                    TestSite.Answer(results =>
+                    {
+                        ListBox list = TestSite.Get<ListBox>(results, "DownloadedListBox");
+                        names = list.Items.Cast<string>().ToArray();
+                        list.SelectedIndex = 0;
+                        rows = TestSite.Get<DataGridView>(results, "ResultGridView").Rows.Count;
+                        TestSite.Answer(box => box.Controls.OfType<Button>().First().PerformClick()); // はい
+                        TestSite.Get<Button>(results, "ClearButton").PerformClick();
+                    });
+                    TestSite.Get<Button>(form, "ResultButton").PerformClick();
+
+                    Assert.Equal(new[] { "One", "Two" }, names);
+                    Assert.Equal(3, rows);
+                    Assert.Empty(TestSite.History(form));
+                }
+            }
+        }
+    }
+}
