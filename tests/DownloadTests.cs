@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text;
 using System.Windows.Forms;
 using CyriTro.main;
 using CyriTro.main.result;
@@ -21,25 +22,82 @@ namespace CyriTro.Tests
             using (TestSite site = new TestSite())
             {
                 site.UseSettings();
-                site.PutPage("page.html", "Page One", "<img src=\"img/a.png\"><a href=\"b.png\">b</a><a href=\"other.html\">o</a>");
+                site.Put("page.html", Encoding.GetEncoding("Shift_JIS").GetBytes(
+                    "<html><head><META HTTP-EQUIV=\"Content-Type\" CONTENT=\"text/html; charset=Shift_JIS\"><title>ページ &amp; 一</title></head>" +
+                    "<body><IMG SRC=\"img/a.png\"><a href=\"b.png\">b</a><a href=\"other.html\">o</a></body></html>"));
                 site.Put("img/a.png", TestSite.Png(40, 30));
                 site.Put("b.png", TestSite.Png(20, 20));
                 using (MainForm form = site.Download("page.html"))
                 {
-                    string dir = Path.Combine(site.Out, "Page One");
+                    string dir = Path.Combine(site.Out, "ページ & 一");
                     Assert.True(File.Exists(Path.Combine(dir, "a.png")));
                     Assert.True(File.Exists(Path.Combine(dir, "b.png")));
                     Assert.False(File.Exists(Path.Combine(dir, "other.html")));
-                    Assert.Contains("<title>Page One</title>", File.ReadAllText(Path.Combine(dir, "Page One.html")));
-                    Assert.Contains("URL=" + site.BaseUrl + "page.html", File.ReadAllText(Path.Combine(dir, "Page One.URL")));
+                    Assert.Contains("<title>ページ &amp; 一</title>", File.ReadAllText(Path.Combine(dir, "ページ & 一.html"), Encoding.GetEncoding("Shift_JIS")));
+                    Assert.Contains("URL=" + site.BaseUrl + "page.html", File.ReadAllText(Path.Combine(dir, "ページ & 一.URL")));
 
                     ResultList list = (ResultList)Assert.Single(TestSite.History(form));
                     Assert.Equal(ResultList.STATUS.DONE, list.getStatus());
                     Assert.Equal(2, list.Count);
                     Assert.NotNull(list.getHTMLResult());
                     Assert.NotNull(list.getSHORTCUTResult());
-                    Assert.Equal("Page One", list.getName());
+                    Assert.Equal("ページ & 一", list.getName());
                     Assert.EndsWith("完了", TestSite.Get<Label>(form, "StatusLabel").Text);
+                }
+            }
+        }
+
+        [Fact]
+        public void AnExistingFolderAsksForAnotherNameOrCancels()
+        {
+            using (TestSite site = new TestSite())
+            {
+                site.UseSettings();
+                site.PutPage("p.html", "P", "<img src=\"a.png\">");
+                site.Put("a.png", TestSite.Png(5, 5));
+                Directory.CreateDirectory(Path.Combine(site.Out, "P"));
+                using (MainForm form = new MainForm())
+                {
+                    form.Show();
+                    TestSite.Get<TextBox>(form, "URLTextBox").Text = site.BaseUrl + "p.html";
+                    TestSite.Answer(dialog => TestSite.Get<Button>(dialog, "NGButton").PerformClick());
+                    TestSite.Get<Button>(form, "DownloadButton").PerformClick();
+                    Assert.Empty(TestSite.History(form));
+                    Assert.EndsWith(ResultList.getStatusName(ResultList.STATUS.CANCELED), TestSite.Get<Label>(form, "StatusLabel").Text);
+
+                    TestSite.Answer(dialog =>
+                    {
+                        TestSite.Get<TextBox>(dialog, "DirNameTextBox").Text = Path.Combine(site.Out, "Q");
+                        TestSite.Get<Button>(dialog, "OKButton").PerformClick();
+                    });
+                    TestSite.Get<Button>(form, "DownloadButton").PerformClick();
+                    Assert.True(File.Exists(Path.Combine(site.Out, "Q", "a.png")));
+                    Assert.True(File.Exists(Path.Combine(site.Out, "Q", "P.html")));
+                    Assert.Empty(Directory.GetFiles(Path.Combine(site.Out, "P")));
+                }
+            }
+        }
+
+        [Fact]
+        public void MistakesEndInAMessageOrAnErrorStatus()
+        {
+            using (TestSite site = new TestSite())
+            {
+                site.UseSettings();
+                site.Put("untitled.html", Encoding.UTF8.GetBytes("<html><body><img src=\"a.png\"></body></html>"));
+                using (MainForm form = new MainForm())
+                {
+                    form.Show();
+                    string message = null;
+                    TestSite.Answer(box => { message = box.Text; box.Close(); });
+                    TestSite.Get<Button>(form, "DownloadButton").PerformClick();
+                    Assert.Equal("ダウンロード", message);
+
+                    TestSite.Get<TextBox>(form, "URLListTextBox").Text = "not a url\n" + site.BaseUrl + "missing.html\n" + site.BaseUrl + "untitled.html";
+                    TestSite.Get<Button>(form, "LumpDownloadButton").PerformClick();
+                    Assert.Empty(TestSite.History(form));
+                    Assert.EndsWith(ResultList.getStatusName(ResultList.STATUS.PAGEERROR), TestSite.Get<Label>(form, "StatusLabel").Text);
+                    Assert.False(Directory.Exists(site.Out));
                 }
             }
         }
