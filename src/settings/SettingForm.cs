@@ -64,6 +64,9 @@ namespace CyriTro.main.settings
 				TemplateListBox.SelectedIndex = select;
 			}
 			TemplateGroupBox.Enabled = (current >= 0);
+			RenameButton.Enabled = (current >= 0);
+			DeleteButton.Enabled = (current >= 0);
+			DefaultButton.Enabled = (current >= 0);
 		}
 
 		/// <summary>
@@ -74,7 +77,7 @@ namespace CyriTro.main.settings
 			SiteTemplate template = settings.getTemplate(current);
 			URITextBox.Text = template.getURI() ?? "";
 			DirTextBox.Text = template.getDir() ?? "";
-			EncodingComboBox.SelectedIndex = Array.IndexOf(SiteSetting.getEncnameList(), template.getEncoding());
+			EncodingComboBox.Text = template.getEncoding() ?? "";
 			TitleTagTextBox.Text = template.getTitleTag() ?? "";
 			MaxSizeTextBox.Text = template.getMaxSize().ToString();
 			MinSizeTextBox.Text = template.getMinSize().ToString();
@@ -500,7 +503,6 @@ namespace CyriTro.main.settings
 			// 
 			// EncodingComboBox
 			// 
-			this.EncodingComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			this.EncodingComboBox.Location = new System.Drawing.Point(100, 72);
 			this.EncodingComboBox.Name = "EncodingComboBox";
 			this.EncodingComboBox.Size = new System.Drawing.Size(120, 20);
