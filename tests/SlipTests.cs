@@ -1,5 +1,6 @@
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using CyriTro.main;
 using CyriTro.main.result;
@@ -58,16 +59,16 @@ namespace CyriTro.Tests
         }
 
         [Fact]
-        public void EachPageLogLiesInThePageFolder()
+        public void EachPageLogLiesInThePageFolderAndTheApplicationLogBesideTheExe()
         {
             using (TestSite site = new TestSite())
             {
                 site.UseSettings();
                 site.PutPage("p.html", "P", "");
-                using (site.Download("p.html"))
-                {
-                    Assert.Contains("HTML 保存", File.ReadAllText(Path.Combine(site.Out, "P", "P.log")));
-                }
+                site.Download("p.html").Close();
+                Assert.Contains("HTML 保存", File.ReadAllText(Path.Combine(site.Out, "P", "P.log")));
+                string appLog = Regex.Replace(Application.ExecutablePath, @"^(.+)\.[eE][xX][eE]$", "$1.log");
+                Assert.Contains("ページ保存 完了 " + site.Out, File.ReadAllText(appLog));
             }
         }
 
