@@ -35,6 +35,7 @@ namespace CyriTro.Tests
                     Assert.False(File.Exists(Path.Combine(dir, "other.html")));
                     Assert.Contains("<title>ページ &amp; 一</title>", File.ReadAllText(Path.Combine(dir, "ページ & 一.html"), Encoding.GetEncoding("Shift_JIS")));
                     Assert.Contains("URL=" + site.BaseUrl + "page.html", File.ReadAllText(Path.Combine(dir, "ページ & 一.URL")));
+                    Assert.StartsWith("[InternetShortcut]\n", Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(dir, "ページ & 一.URL"))));
 
                     ResultList list = (ResultList)Assert.Single(TestSite.History(form));
                     Assert.Equal(ResultList.STATUS.DONE, list.getStatus());
@@ -85,6 +86,7 @@ namespace CyriTro.Tests
             {
                 site.UseSettings();
                 site.Put("untitled.html", Encoding.UTF8.GetBytes("<html><body><img src=\"a.png\"></body></html>"));
+                site.Put("unknown.html", Encoding.UTF8.GetBytes("<html><head><meta charset=\"x-none\"><title>U</title></head></html>"));
                 using (MainForm form = new MainForm())
                 {
                     form.Show();
@@ -96,6 +98,10 @@ namespace CyriTro.Tests
                     TestSite.Get<TextBox>(form, "URLListTextBox").Text = "not a url\n" + site.BaseUrl + "missing.html\n" + site.BaseUrl + "untitled.html";
                     TestSite.Get<Button>(form, "LumpDownloadButton").PerformClick();
                     Assert.Empty(TestSite.History(form));
+                    Assert.EndsWith(ResultList.getStatusName(ResultList.STATUS.PAGEERROR), TestSite.Get<Label>(form, "StatusLabel").Text);
+
+                    TestSite.Get<TextBox>(form, "URLListTextBox").Text = site.BaseUrl + "unknown.html";
+                    TestSite.Get<Button>(form, "LumpDownloadButton").PerformClick();
                     Assert.EndsWith(ResultList.getStatusName(ResultList.STATUS.PAGEERROR), TestSite.Get<Label>(form, "StatusLabel").Text);
                     Assert.False(Directory.Exists(site.Out));
                 }

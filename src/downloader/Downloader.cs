@@ -20,6 +20,7 @@ namespace CyriTro.main.downloader
 
         private bool skipIfError;
         private ResultList resultList;
+        private WebBrowser browser;
 
 
         /// <summary>
@@ -271,6 +272,7 @@ namespace CyriTro.main.downloader
                 }
             }
             doc = null;
+            browser.Dispose();
             MainForm.instance.setCurrentTitleText("");
         }
 
@@ -279,18 +281,17 @@ namespace CyriTro.main.downloader
         {
             try
             {
-                using (WebBrowser browser = new WebBrowser())
-                {
-                    // Navigating to about:blank provides a Document to open and write into.
-                    // Suppressing script errors keeps the written page's scripts from raising
-                    // dialogs.
-                    browser.Navigate("about:blank");
-                    browser.ScriptErrorsSuppressed = true;
-                    HtmlDocument doc = browser.Document;
-                    doc.OpenNew(false);
-                    doc.Write(html);
-                    return doc;
-                }
+                // The browser owns the document, so it lives until write has finished with it.
+                browser = new WebBrowser();
+                // Navigating to about:blank provides a Document to open and write into.
+                // Suppressing script errors keeps the written page's scripts from raising
+                // dialogs.
+                browser.Navigate("about:blank");
+                browser.ScriptErrorsSuppressed = true;
+                HtmlDocument doc = browser.Document;
+                doc.OpenNew(false);
+                doc.Write(html);
+                return doc;
             }
             catch (Exception e)
             {

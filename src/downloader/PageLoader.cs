@@ -17,6 +17,11 @@ namespace CyriTro.main.downloader {
 		/// not blocked by dialogs.
 		/// </summary>
 		private Boolean skipIfError;
+
+		/// <summary>
+		/// The browser that owns the document being examined; disposed once detection is done.
+		/// </summary>
+		private WebBrowser br;
 		
 		// **************************************************
 
@@ -41,9 +46,17 @@ namespace CyriTro.main.downloader {
 				encName = setting.getEncoding();
 			}
 			// A null name means detection failed or found no charset, and then nothing is returned
-			// at all rather than falling back to a default encoding.
+			// at all rather than falling back to a default encoding. So does a name that the
+			// runtime does not know.
 			if (encName != null) {
-				return load(setting, Encoding.GetEncoding(encName));
+				Encoding enc;
+				try {
+					enc = Encoding.GetEncoding(encName);
+				} catch (ArgumentException ex) {
+					Log.writeErrorLog(setting, "エンコーディング名が不正です。", ex);
+					return null;
+				}
+				return load(setting, enc);
 			} else {
 				return null;
 			}
@@ -92,6 +105,10 @@ namespace CyriTro.main.downloader {
 				}
 				Log.writeErrorLog(setting, "HTMLドキュメントの生成でエラーが発生しました。", ex);
 				resultEncName = null;
+			} finally {
+				if (br != null) {
+					br.Dispose();
+				}
 			}
 			return resultEncName;
 		}
@@ -101,16 +118,15 @@ namespace CyriTro.main.downloader {
 		/// can be queried.
 		/// </summary>
 		private HtmlDocument createHtmlDocument(String html) {
-			using (WebBrowser br = new WebBrowser()) {
-				br.Navigate("about:blank");
-				br.ScriptErrorsSuppressed = true;
-				HtmlDocument doc = br.Document;
-				// OpenNew(false) replaces the blank page with a fresh document, and Write then
-				// parses the downloaded text into it.
-				doc.OpenNew(false);
-				doc.Write(html);
-				return doc;
-			}
+			br = new WebBrowser();
+			br.Navigate("about:blank");
+			br.ScriptErrorsSuppressed = true;
+			HtmlDocument doc = br.Document;
+			// OpenNew(false) replaces the blank page with a fresh document, and Write then
+			// parses the downloaded text into it.
+			doc.OpenNew(false);
+			doc.Write(html);
+			return doc;
 		}
 		
 		/// <summary>
@@ -224,6 +240,7 @@ namespace CyriTro.main.downloader {
 				if (ex.Status == System.Net.WebExceptionStatus.ProtocolError) {
 					message += "\nStatus Code : '" + ((System.Net.HttpWebResponse)ex.Response).StatusCode + "'";
 					message += "\nStatus Description : '" + ((System.Net.HttpWebResponse)ex.Response).StatusDescription + "'";
+					ex.Response.Close();
 				}
 				Log.writeErrorLog(setting, message, ex);
 				if (!skipIfError) {
