@@ -118,6 +118,21 @@ namespace CyriTro.Tests
         }
 
         [Fact]
+        public void ANewAddressReplacesTheBaseUriAndEmptyingAListIsAChange()
+        {
+            SiteSetting setting = new SiteSetting();
+            setting.setURI("http://one.test/");
+            setting.getBaseURI();
+            setting.setURI("http://two.test/");
+            Assert.Equal("http://two.test/", setting.getBaseURI().AbsoluteUri);
+
+            setting.setSaveStrEnd(new[] { ".png" });
+            setting.setModified(false);
+            setting.setSaveStrEnd(new string[0]);
+            Assert.True(setting.hasModified());
+        }
+
+        [Fact]
         public void LoadKeepsTheDefaultForAMissingOrUnreadableValue()
         {
             using (TestSite site = new TestSite())

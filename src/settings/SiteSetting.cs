@@ -243,7 +243,7 @@ namespace CyriTro.main.settings
 
         protected string URI;
         /// <summary>
-        /// Built from URI on the first getBaseURI call and kept afterwards.
+        /// Built from URI on the first getBaseURI call and kept until URI changes.
         /// </summary>
         protected System.Uri baseURI = null;
         /// <summary>
@@ -289,12 +289,13 @@ namespace CyriTro.main.settings
         /// <summary>
         /// Copies into that, dropping null and empty strings from each list. The restriction list
         /// is new but holds the same PixRestriction objects, so editing one restriction changes
-        /// both settings. baseURI is not copied and is rebuilt on demand. The target ends up
-        /// unmodified.
+        /// both settings. The target's baseURI is cleared and rebuilt on demand. The target ends
+        /// up unmodified.
         /// </summary>
         public void copyTo(SiteSetting that)
         {
             that.URI = this.URI;
+            that.baseURI = null;
             that.dir = this.dir;
             that.tagNames = create(this.tagNames);
             that.attrNames = create(this.attrNames);
@@ -486,6 +487,7 @@ namespace CyriTro.main.settings
             if (this.URI == null || this.URI.Trim() != URI.Trim())
             {
                 this.URI = URI.Trim();
+                this.baseURI = null;
                 setModified(true);
             }
         }
@@ -920,6 +922,10 @@ namespace CyriTro.main.settings
         {
             if (strs != null)
             {
+                if (list.Count > 0)
+                {
+                    setModified(true);
+                }
                 list.Clear();
                 foreach (string str in strs)
                 {
