@@ -1,5 +1,9 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using CyriTro.main;
 using Xunit;
@@ -28,11 +32,15 @@ namespace CyriTro.Tests
             using (TestSite site = new TestSite())
             {
                 site.UseSettings();
-                site.PutPage("one.html", "One", "<img src=\"a.png\">");
+                site.PutPage("one.html", "One", "<img src=\"a.png\"><a href=\"run.zip\">r</a><img src=\"gone.png\">");
                 site.PutPage("two.html", "Two", "");
                 site.Put("a.png", TestSite.Png(5, 5));
+                // Under Mono the shell runs an executable file, so opening this one leaves a mark.
+                string mark = Path.Combine(site.Root, "opened");
+                site.Put("run.zip", Encoding.ASCII.GetBytes("#!/bin/sh\ntouch " + mark + "\n"));
                 using (MainForm form = site.Download("one.html"))
                 {
+                    Process.Start("chmod", "+x " + Path.Combine(site.Out, "One", "run.zip")).WaitForExit();
                     TestSite.Get<TextBox>(form, "URLTextBox").Text = site.BaseUrl + "two.html";
                     TestSite.Get<Button>(form, "DownloadButton").PerformClick();
 
@@ -43,14 +51,24 @@ namespace CyriTro.Tests
                         ListBox list = TestSite.Get<ListBox>(results, "DownloadedListBox");
                         names = list.Items.Cast<string>().ToArray();
                         list.SelectedIndex = 0;
-                        rows = TestSite.Get<DataGridView>(results, "ResultGridView").Rows.Count;
+                        DataGridView grid = TestSite.Get<DataGridView>(results, "ResultGridView");
+                        rows = grid.Rows.Count;
+                        grid.ClearSelection();
+                        grid.Rows[4].Selected = true; // run.zip
+                        grid.Rows[3].Selected = true; // gone.png (404)
+                        TestSite.Get<Button>(results, "OpenButton").PerformClick();
                         TestSite.Answer(box => box.Controls.OfType<Button>().First().PerformClick()); // はい
                         TestSite.Get<Button>(results, "ClearButton").PerformClick();
                     });
                     TestSite.Get<Button>(form, "ResultButton").PerformClick();
 
                     Assert.Equal(new[] { "One", "Two" }, names);
-                    Assert.Equal(3, rows);
+                    Assert.Equal(5, rows);
+                    for (int i = 0; i < 50 && !File.Exists(mark); i++)
+                    {
+                        Thread.Sleep(100);
+                    }
+                    Assert.True(File.Exists(mark));
                     Assert.Empty(TestSite.History(form));
                 }
             }

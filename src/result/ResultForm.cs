@@ -474,14 +474,18 @@ namespace CyriTro.main.result {
 		}
 
         /// <summary>
-        /// Only the first selected row is opened, passing its file path to the shell.
+        /// Only the first selected row with result code 0 is opened, passing its file path to the
+        /// shell.
         /// </summary>
         private void OpenButton_Click(object sender, EventArgs e) {
 			
 			DataGridViewSelectedRowCollection rows = ResultGridView.SelectedRows;
-			if(rows!=null && rows.Count>0) {
-				Result res = (Result)(rows[0].Cells[COL_OBJ].Value);
-				Process.Start(res.getFilepath());
+			foreach(DataGridViewRow row in rows) {
+				Result res = (Result)(row.Cells[COL_OBJ].Value);
+				if(res!=null && res.getResultCode()==0) {
+					Process.Start(res.getFilepath());
+					break;
+				}
 			}
 		}
 

@@ -87,12 +87,14 @@ namespace CyriTro.main.result {
 
 		public override int Add(object value) {
 
+			base.Add(value);
+
 			// 最大保存数が数値が、実際の件数を下回っている場合は、保存件数がないか、始めに保存したものから順番に削除する。
 			while (Settings.get().getResultMaxCount() < Count) {
 				RemoveAt(0);
 			}
 
-			return base.Add(value);
+			return Count - 1;
 		}
 
 		public void setStatus(STATUS status) {
