@@ -36,10 +36,10 @@ namespace CyriTro.main.downloader {
 			for (int cnt = 0; cnt < tagAttr.GetLength(0); cnt++) {
 
 				// 取得タグ
-				String tag = tagAttr[cnt, 0];
+				String tag = tagAttr[cnt, Downloader.COL_TAG];
 
 				// 取得属性
-				String attr = tagAttr[cnt, 1];
+				String attr = tagAttr[cnt, Downloader.COL_ATTR];
 
 				// 取得タグ・属性
 				if (tag != null && tag.Length > 0 && attr != null && attr.Length > 0) {
@@ -82,14 +82,14 @@ namespace CyriTro.main.downloader {
 		private Boolean match(String attrValue, String[] strStart, String[] strEnd) {
 			Boolean matchResult;
 			if (strStart != null && strStart.Length > 0) {
-				matchResult = find(attrValue, strStart, 1);
+				matchResult = find(attrValue, strStart, SiteTemplate.MATCHPOS_START);
 			} else {
 				matchResult = true;
 			}
 			if (matchResult) {
 				// Unlike the start list, an empty or null end list yields false, so at least one
 				// end pattern is required for anything to match.
-				matchResult = find(attrValue, strEnd, 3);
+				matchResult = find(attrValue, strEnd, SiteTemplate.MATCHPOS_END);
 			}
 			return matchResult;
 		}
@@ -100,9 +100,9 @@ namespace CyriTro.main.downloader {
 		/// </summary>
 		private Boolean ignore(String attrValue, String[] strStart, String[] strEnd) {
 			Boolean ignoreResult = false;
-			ignoreResult = find(attrValue, strStart, 1);
+			ignoreResult = find(attrValue, strStart, SiteTemplate.MATCHPOS_START);
 			if (!ignoreResult) {
-				ignoreResult = find(attrValue, strEnd, 3);
+				ignoreResult = find(attrValue, strEnd, SiteTemplate.MATCHPOS_END);
 			}
 			return ignoreResult;
 		}
@@ -137,13 +137,13 @@ namespace CyriTro.main.downloader {
 			// Each character is turned into a regex separately: ? becomes ".", * becomes ".*", and
 			// every other character is escaped. For example "*.jpg" becomes ".*\.jpg".
 			matchingStr = Regex.Replace(matchingStr, ".", e);
-			// 1 anchors the pattern at the start and 3 at the end. Any other value matches
-			// anywhere in the string.
+			// MATCHPOS_START anchors the pattern at the start and MATCHPOS_END at the end. Any
+			// other value, such as MATCHPOS_MID, matches anywhere in the string.
 			switch (matchPos) {
-				case 1: // 前方一致
+				case SiteTemplate.MATCHPOS_START: // 前方一致
 					matchingStr = "^" + matchingStr;
 					break;
-				case 3: // 後方一致
+				case SiteTemplate.MATCHPOS_END: // 後方一致
 					matchingStr = matchingStr + "$";
 					break;
 				default:
@@ -299,7 +299,7 @@ namespace CyriTro.main.downloader {
 		/// </summary>
 		private void writeErrorLog(NotSupportedException ex, Result res) { // 例外処理ブロック内の catch にのみ出現する。
 			Log.writeErrorLog(null, "このメソッドは、複数のスレッドで同時に呼び出されています。", ex);
-			res.set(0, -1, "このメソッドは、複数のスレッドで同時に呼び出されています。");
+			res.set(0, Result.ERROR, "このメソッドは、複数のスレッドで同時に呼び出されています。");
 		}
 
 		private void writeErrorLog(WebException webEx, Result res) { // 例外処理ブロック内の catch にのみ出現する。
@@ -327,7 +327,7 @@ namespace CyriTro.main.downloader {
 				errMsg = "filename が null 参照 または Empty です。";
 			}
 			if (errMsg.Length > 0) {
-				res.set(0, -1, errMsg);
+				res.set(0, Result.ERROR, errMsg);
 			}
 		}
 		

@@ -45,7 +45,7 @@ namespace CyriTro.main.downloader {
                     // The failure is recorded, with -1 and the exception message, and the list is
                     // marked ERROR before rethrowing. This way the history keeps the failed page
                     // even when the caller stops.
-                    resultList.Add(Result.KIND.HTML, URI, pathname, 0, -1, ex.Message);
+                    resultList.Add(Result.KIND.HTML, URI, pathname, 0, Result.ERROR, ex.Message);
                     resultList.setStatus(ResultList.STATUS.ERROR);
                     throw ex;
                 }

@@ -52,7 +52,7 @@ namespace CyriTro.main.downloader
 				}catch(Exception ex){
 					// A failure is recorded with -1 and the message, and the list is marked ERROR
 					// before rethrowing.
-					resultList.Add(Result.KIND.SHORTCUT, URI, pathname, 0, -1, ex.Message);
+					resultList.Add(Result.KIND.SHORTCUT, URI, pathname, 0, Result.ERROR, ex.Message);
 					resultList.setStatus(ResultList.STATUS.ERROR);
 					throw ex;
 				}

@@ -426,7 +426,7 @@ namespace CyriTro.main.result {
 					if(res.getKind()==Result.KIND.FILE) {
 						filePossible=true;
 					}
-					if(res.getResultCode()==0) {
+					if(res.getResultCode()==Result.NOERR) {
 						openPossible=true;
 					}
 					if(filePossible && openPossible) {
@@ -482,7 +482,7 @@ namespace CyriTro.main.result {
 			DataGridViewSelectedRowCollection rows = ResultGridView.SelectedRows;
 			foreach(DataGridViewRow row in rows) {
 				Result res = (Result)(row.Cells[COL_OBJ].Value);
-				if(res!=null && res.getResultCode()==0) {
+				if(res!=null && res.getResultCode()==Result.NOERR) {
 					Process.Start(res.getFilepath());
 					break;
 				}

@@ -48,7 +48,7 @@ namespace CyriTro.main.settings
 		public static void getFileSize(SiteSetting setting, TextBox maxTextBox, TextBox minTextBox)
 		{
 			long mn = getSizeValue(minTextBox.Text.Trim(), 0);
-			long mx = getSizeValue(maxTextBox.Text.Trim(), 0x7FFFFFFFFFFFFFFF);
+			long mx = getSizeValue(maxTextBox.Text.Trim(), long.MaxValue);
 			if(mx < mn){
 				long tmp = mx;
 				mx = mn;
