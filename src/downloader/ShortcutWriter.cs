@@ -46,7 +46,7 @@ namespace CyriTro.main.downloader
 			if(pathname != null && 0 < pathname.Length){
 				MainForm.instance.setStatus("URL保存 " + pathname);
 				try{
-					File.WriteAllText(pathname, ceate(URI), new UTF8Encoding(false));
+					File.WriteAllText(pathname, create(URI), new UTF8Encoding(false));
 					resultList.Add(Result.KIND.SHORTCUT, URI, pathname, 0);
 					MainForm.instance.setStatus("URL保存 完了 " + pathname);
 				}catch(Exception ex){
@@ -62,7 +62,7 @@ namespace CyriTro.main.downloader
 
 		}
 
-		private string ceate(string URI)
+		private string create(string URI)
 		{
 			// INI-style content: an [InternetShortcut] section with a single URL= line, ending
 			// lines with \n.

@@ -10,22 +10,22 @@ namespace CyriTro.main.settings {
 		private System.ComponentModel.IContainer components = null;
 		private System.Windows.Forms.Button NGButton;
 		private System.Windows.Forms.Button OKButton;
-		private System.Windows.Forms.TextBox NameTextBox;
+		private System.Windows.Forms.TextBox URITextBox;
 		private System.Windows.Forms.Label label7;
 
 		public SettingURIDialog() {
 			InitializeComponent();
 		}
 
-		private void NameTextBox_TextChanged(object sender, System.EventArgs e) {
+		private void URITextBox_TextChanged(object sender, System.EventArgs e) {
 			// OK is enabled only while the trimmed text is non-empty. This runs on every change,
 			// including changes made by set().
-			OKButton.Enabled = (NameTextBox.Text.Trim().Length>0);
+			OKButton.Enabled = (URITextBox.Text.Trim().Length>0);
 		}
 
 		private void NGButton_Click(object sender, System.EventArgs e) {
-			// Clearing the text here also disables OK through NameTextBox_TextChanged.
-			NameTextBox.Text = "";
+			// Clearing the text here also disables OK through URITextBox_TextChanged.
+			URITextBox.Text = "";
 			this.DialogResult=DialogResult.Cancel;
 			this.Close();
 		}
@@ -39,11 +39,11 @@ namespace CyriTro.main.settings {
 
 		public void set(String text) {
 			// text must not be null. It is trimmed before display.
-			NameTextBox.Text=text.Trim();
+			URITextBox.Text=text.Trim();
 		}
 
 		public String get() {
-			return NameTextBox.Text.Trim();
+			return URITextBox.Text.Trim();
 		}
 
 
@@ -61,7 +61,7 @@ namespace CyriTro.main.settings {
 		private void InitializeComponent() {
 			this.NGButton = new System.Windows.Forms.Button();
 			this.OKButton = new System.Windows.Forms.Button();
-			this.NameTextBox = new System.Windows.Forms.TextBox();
+			this.URITextBox = new System.Windows.Forms.TextBox();
 			this.label7 = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
@@ -86,14 +86,14 @@ namespace CyriTro.main.settings {
 			this.OKButton.UseVisualStyleBackColor = true;
 			this.OKButton.Click += new System.EventHandler(this.OKButton_Click);
 			// 
-			// NameTextBox
+			// URITextBox
 			// 
-			this.NameTextBox.AllowDrop = true;
-			this.NameTextBox.Location = new System.Drawing.Point(75, 22);
-			this.NameTextBox.Name = "NameTextBox";
-			this.NameTextBox.Size = new System.Drawing.Size(600, 19);
-			this.NameTextBox.TabIndex = 21;
-			this.NameTextBox.TextChanged += new System.EventHandler(this.NameTextBox_TextChanged);
+			this.URITextBox.AllowDrop = true;
+			this.URITextBox.Location = new System.Drawing.Point(75, 22);
+			this.URITextBox.Name = "URITextBox";
+			this.URITextBox.Size = new System.Drawing.Size(600, 19);
+			this.URITextBox.TabIndex = 21;
+			this.URITextBox.TextChanged += new System.EventHandler(this.URITextBox_TextChanged);
 			// 
 			// label7
 			// 
@@ -114,7 +114,7 @@ namespace CyriTro.main.settings {
 			this.ControlBox = false;
 			this.Controls.Add(this.NGButton);
 			this.Controls.Add(this.OKButton);
-			this.Controls.Add(this.NameTextBox);
+			this.Controls.Add(this.URITextBox);
 			this.Controls.Add(this.label7);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;

@@ -18,7 +18,7 @@ namespace CyriTro.main.settings
 		public static int
 										PIXGRID_COL_EQSYMBOL =0,
 										PIXGRID_COL_WIDTH =1,
-										PIXGRID_COL_HEIHT =2;
+										PIXGRID_COL_HEIGHT =2;
 
 		public static int
 										REPLACEGRID_COL_FROM = 0,
@@ -182,8 +182,8 @@ namespace CyriTro.main.settings
 			if (row.Cells.Count == 3) {
 				string cond = (string)row.Cells[PIXGRID_COL_EQSYMBOL].Value;
 				int width = (int)getSizeValue(row.Cells[PIXGRID_COL_WIDTH].Value, 0);
-				int heit = (int)getSizeValue(row.Cells[PIXGRID_COL_HEIHT].Value, 0);
-				return new SiteSetting.PixRestriction(width, heit, cond);
+				int height = (int)getSizeValue(row.Cells[PIXGRID_COL_HEIGHT].Value, 0);
+				return new SiteSetting.PixRestriction(width, height, cond);
 			}
 			return null;
 		}
@@ -253,7 +253,7 @@ namespace CyriTro.main.settings
 				SiteSetting.PixRestriction pix = setting.getPixRestriction(i);
 				cells[PIXGRID_COL_EQSYMBOL] = pix.getSymbol();
 				cells[PIXGRID_COL_WIDTH] = pix.getWidth();
-				cells[PIXGRID_COL_HEIHT] = pix.getHeight();
+				cells[PIXGRID_COL_HEIGHT] = pix.getHeight();
 				grid.Rows.Add(cells);
 			}
 		}

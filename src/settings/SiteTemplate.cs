@@ -100,10 +100,10 @@ namespace CyriTro.main.settings
         {
             name = ele.Name.Trim();
 
-            System.Collections.IEnumerator enumelator = ele.GetEnumerator();
-            while (enumelator.MoveNext())
+            System.Collections.IEnumerator enumerator = ele.GetEnumerator();
+            while (enumerator.MoveNext())
             {
-                System.Xml.XmlElement childEle = (System.Xml.XmlElement)enumelator.Current;
+                System.Xml.XmlElement childEle = (System.Xml.XmlElement)enumerator.Current;
                 string str = childEle.InnerText.Trim();
                 if (childEle.Name == TAG_URI)
                 {
