@@ -13,8 +13,7 @@ namespace CyriTro.main
 		#region public
 		public static System.Version getVersion()
 		{
-			System.Version version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;	//AssemblyInfo.cs
-			return version;
+			return System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;	//AssemblyInfo.cs
 		}
 			
 		/// <summary>
@@ -27,8 +26,7 @@ namespace CyriTro.main
 			System.Version version = getVersion();	// VisualStudio ソリューションエクスプローラー AssemblyInfo.cs
 			int day = version.Build;
 			int sec = version.Revision * 2; // 引数の値をすべて2倍にして 2 秒単位の値を返します。
-			System.DateTime dt = new System.DateTime(2000, 1, 1).AddDays(day).AddSeconds(sec);
-			return dt;
+			return new System.DateTime(2000, 1, 1).AddDays(day).AddSeconds(sec);
 		}
 
 		public static string getBuildDateString()
@@ -40,15 +38,13 @@ namespace CyriTro.main
 		{
 			System.Version version = getVersion();	// VisualStudio ソリューションエクスプローラー AssemblyInfo.cs
 			// All four fields are returned, e.g. 1.2.4800.1800; the short form drops the last one.
-			string str = version.ToString(4);
-			return str;
+			return version.ToString(4);
 		}
 
 		public static string getVersionShortString()
 		{
 			System.Version version = getVersion();	// VisualStudio ソリューションエクスプローラー AssemblyInfo.cs
-			string str = version.ToString(3);
-			return str;
+			return version.ToString(3);
 		}
 		#endregion
 

@@ -151,9 +151,7 @@ namespace CyriTro.main.downloader {
 			}
 
 			// マッチング判定
-			Boolean matchResult = Regex.IsMatch(targetStr, matchingStr);
-
-			return matchResult;
+			return Regex.IsMatch(targetStr, matchingStr);
 		}
 
 		/// <summary>
@@ -191,7 +189,6 @@ namespace CyriTro.main.downloader {
 		public void write(ArrayList list) {
 
 			using (WebClient wc = createClient()) {
-				String userAgent = Settings.get().getUserAgent();
 				foreach (Result res in list) {
 
 					Byte[] data = null;
@@ -307,8 +304,7 @@ namespace CyriTro.main.downloader {
 			WebResponse webRes = webEx.Response;
 			if (webRes != null) {
 				HttpWebResponse resHttp = (HttpWebResponse)webRes;
-				HttpStatusCode code = resHttp.StatusCode;
-				int httpStatus = (int)code;
+				int httpStatus = (int)resHttp.StatusCode;
 				// A 2xx status leaves the message empty, so the result stays unchanged.
 				switch (httpStatus / 100) {
 					case 4: // クライアント・エラー
@@ -346,8 +342,7 @@ namespace CyriTro.main.downloader {
 			WebResponse webRes = webEx.Response;
 			if (webRes != null) {
 				HttpWebResponse resHttp = (HttpWebResponse)webRes;
-				HttpStatusCode code = resHttp.StatusCode;
-				int httpStatus = (int)code;
+				int httpStatus = (int)resHttp.StatusCode;
 				switch (httpStatus / 100) {
 					case 2: // 成功
 						break;
@@ -515,8 +510,7 @@ namespace CyriTro.main.downloader {
 		}
 
 		private String getFilePath(String dirName, String URL) {
-			String outFilepath = dirName + "\\" + getOutFilename(URL);
-			return outFilepath;
+			return dirName + "\\" + getOutFilename(URL);
 		}
 
 		private String getOutFilename(String URL) {
@@ -536,7 +530,6 @@ namespace CyriTro.main.downloader {
 				// Keeps only the text before the first occurrence of each forbidden character, so
 				// "a:b.jpg" becomes "a".
 				fileName = cut(fileName, "/"); // スラッシュ(/)
-				fileName = cut(fileName, "/");
 				fileName = cut(fileName, "\\"); // バックスラッシュ(\) JavaScript から来た場合通常は、「\\」をスラッシュに置き換えるのだが、Windows の場合はスラッシュの代替文字として使用可能です。
 				fileName = cut(fileName, ":"); // コロン(:) HTTP 等も不可能ではないが記載を簡略化するため、一律制限する。
 				fileName = cut(fileName, "*"); // アスタリスク(*)

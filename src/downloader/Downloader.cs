@@ -414,7 +414,7 @@ namespace CyriTro.main.downloader
             catch (Exception e)
             {
                 MainForm.instance.setStatus("保存ディレクトリ作成 ERROR.");
-                Log.writeErrorLog((SiteSetting)null, "◇◇◇ 保存ディレクトリ作成 ERROR ◇◇◇", e);
+                Log.writeErrorLog(null, "◇◇◇ 保存ディレクトリ作成 ERROR ◇◇◇", e);
                 Log.writeErrorLog("outDirName=" + outDirName);
                 resultList.setStatus(ResultList.STATUS.ERROR);
                 return false;

@@ -66,8 +66,7 @@ namespace CyriTro.main.downloader
 		{
 			// INI-style content: an [InternetShortcut] section with a single URL= line, ending
 			// lines with \n.
-			string ret = "[InternetShortcut]" + "\n" + "URL=" + URI + "\n";
-			return ret;
+			return "[InternetShortcut]" + "\n" + "URL=" + URI + "\n";
 		}
 
 

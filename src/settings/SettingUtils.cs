@@ -82,9 +82,8 @@ namespace CyriTro.main.settings
 		public static long getSizeValue(Object sizeObj, long defaultValue)
 		{
 			if(sizeObj != null) {
-				if(sizeObj is int | sizeObj is long){
-					long tmp = Convert.ToInt64(sizeObj);
-					return tmp;
+				if(sizeObj is int || sizeObj is long){
+					return Convert.ToInt64(sizeObj);
 				}else if(sizeObj is System.String){
 					string text = (System.String)sizeObj;
 					if (text != null && text.Length > 0) {
