@@ -16,7 +16,7 @@ namespace CyriTro.main
         static private bool applicationLogEnabled = true;
         static private bool pageLogEnabled = true;
         /// <summary>
-        /// No code shown creates historyLog, so this flag has no visible effect.
+        /// Nothing creates historyLog, so this flag has no effect.
         /// </summary>
         static private bool historyLogEnabled = true;
 

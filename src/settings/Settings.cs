@@ -97,7 +97,7 @@ namespace CyriTro.main.settings
         private const string value_Individual_IfDirExists_OverWrite = "OverWrite";
         private const string value_Individual_IfDirExists_Skip = "Skip";
 
-        // SaveFile
+        // Replace
         private const string grouptag_Replace = "Replace";
         private const string tag_ReplaceStr = "ReplaceStr";
         private const string attr_FromStr = "FromStr";
@@ -216,7 +216,7 @@ namespace CyriTro.main.settings
             applicationLog = true;
             // PageLog
             pageLog = true;
-            // ResutlMaxCount
+            // ResultMaxCount
             resultMaxCount = RESULT_MAXCOUNT_DEFAULT;
             // 置換リスト
             replaceSetList = new List<ReplaceSet>();
